@@ -1,0 +1,219 @@
+using Aisino.Framework.Dao;
+using System;
+using System.Collections.Generic;
+using Aisino.Framework.Plugin.Core.Https;
+using System.Xml;
+using Aisino.Framework.Plugin.Core;
+using System.Collections;
+
+
+namespace calnoro.HZXXB
+{
+    /// <summary>
+    /// Withdraws a red-letter information sheet: a local check first, then the authority request,
+    /// then the local status update.
+    /// </summary>
+    public class RedInformationSheetService
+    {
+        /// <summary>
+        /// 撤销红字信息表
+        /// </summary>
+        public string HandleRevokeRequest(string xml)
+        {
+            try
+            {
+                string sqbh = string.Empty;
+                string xxbbh = string.Empty;
+                XmlDocument xmlDoc = new XmlDocument();
+                // With no resolver, external entities and DTDs are not fetched while the input is
+                // loaded.
+                xmlDoc.XmlResolver = null;
+                xmlDoc.LoadXml(xml);
+                // Expects an INPUT root with SQBH and XXBBH children. A missing node throws, and
+                // the catch returns that as text.
+                XmlNode nodes = xmlDoc.SelectSingleNode("INPUT");
+                XmlNode sqbhNode = nodes.SelectSingleNode("SQBH"); sqbh = sqbhNode.InnerText;
+                XmlNode xxbbhNode = nodes.SelectSingleNode("XXBBH"); xxbbh = xxbbhNode.InnerText;
+                // The authority is contacted only after the local check passes.
+                bool cccc = CanRevoke(sqbh);
+                if (!cccc)
+                {
+                    return "不能撤销该编号红字信息表";
+                }
+                return GetResultCancelRedInformationSheet(sqbh, xxbbh);
+
+            }
+            catch (Exception error)
+            {
+                // Every outcome, including failures, comes back as a message string, so callers
+                // can tell success only by its text.
+                return error.ToString();
+            }
+        }
+
+
+        /// <summary>
+        /// 根据申请编号撤销红字信息表
+        /// </summary>
+        private string GetResultCancelRedInformationSheet(string sqdh, string xxbbh)
+        {
+            string recvMsg = "";
+            // A nonzero code means the send itself failed, and the raw reply is reported as is.
+            int returnCode = HttpsSender.SendMsg("0054", this.CancelRedInformationSheet(xxbbh).InnerXml.ToString(), ref recvMsg);
+            if (returnCode != 0)
+            {
+                string sss = "局端返回：" + recvMsg;
+                return sss;
+            }
+            else
+            {
+                XmlDocument xmlReq;
+                XmlElement bodyReq;
+                XmlNode nodeTyxxRes, nodeCode, nodeMsg;
+                xmlReq = new XmlDocument();
+                xmlReq.XmlResolver = null;
+                xmlReq.LoadXml(recvMsg);
+                XmlElement xe = xmlReq.DocumentElement;
+                // The reply must contain body/tyxx/returncode and returnmsg.
+                bodyReq = xmlReq.DocumentElement.SelectSingleNode("body") as XmlElement;
+                nodeTyxxRes = bodyReq.SelectSingleNode("tyxx");
+                nodeCode = nodeTyxxRes.SelectSingleNode("returncode");
+                nodeMsg = nodeTyxxRes.SelectSingleNode("returnmsg");
+                // Only "00" counts as accepted, and the local status changes only after the
+                // authority has accepted.
+                if (nodeCode.InnerText == "00")
+                {
+                    bool isok = SetRevokeStatus(sqdh, "TZD0082");
+                    if (isok)
+                    {
+                        return "红字信息表撤销成功！";
+                    }
+                    else
+                    {
+                        // Here the authority has accepted the withdrawal but the local record was
+                        // not updated.
+                        return "红字信息表撤销本地失败！";
+                    }
+                }
+                else
+                {
+                    string sss = "CODE:" + nodeCode.InnerText + "，" + "MESS:" + nodeMsg.InnerText;
+                    return "红字信息表撤销失败：" + sss;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 撤销红字信息表
+        /// </summary>
+        public XmlDocument CancelRedInformationSheet(string xxbbh)
+        {
+            XmlDocument xmlDocres = new XmlDocument();
+            try
+            {
+                TaxCard taxcard = TaxCardFactory.CreateTaxCard();
+                // InnerXml, which is what gets sent, includes this gbk declaration.
+                xmlDocres.AppendChild(xmlDocres.CreateXmlDeclaration("1.0", "gbk", ""));
+                XmlElement xeBussiness = xmlDocres.CreateElement("business");
+                xmlDocres.AppendChild(xeBussiness);
+                xeBussiness.SetAttribute("comment", "红字信息表撤销");
+                xeBussiness.SetAttribute("id", "GGFW_HZXXBCX");
+                xeBussiness.SetAttribute("jkbbh", "1.0");
+                XmlElement xeBodyReq = xmlDocres.CreateElement("body");
+                xeBussiness.AppendChild(xeBodyReq);
+                XmlElement xeTyxxRes = xmlDocres.CreateElement("tyxx");
+                xeBodyReq.AppendChild(xeTyxxRes);
+                XmlElement xeNsrsbh = xmlDocres.CreateElement("nsrsbh");
+                xeNsrsbh.InnerText = taxcard.TaxCode;
+                xeTyxxRes.AppendChild(xeNsrsbh);
+                xeNsrsbh = xmlDocres.CreateElement("sbbh");
+                xeNsrsbh.InnerText = taxcard.GetInvControlNum();
+                xeTyxxRes.AppendChild(xeNsrsbh);
+                xeNsrsbh = xmlDocres.CreateElement("sblx");
+                xeNsrsbh.InnerText = "10";
+                xeTyxxRes.AppendChild(xeNsrsbh);
+                // rjlx and rjxh are sent as empty elements.
+                xeNsrsbh = xmlDocres.CreateElement("rjlx");
+                xeTyxxRes.AppendChild(xeNsrsbh);
+                xeNsrsbh = xmlDocres.CreateElement("rjxh");
+                xeTyxxRes.AppendChild(xeNsrsbh);
+                XmlElement nodeYwxx = xmlDocres.CreateElement("ywxx");
+                xeBodyReq.AppendChild(nodeYwxx);
+                XmlElement nodeosType = xmlDocres.CreateElement("hzxxbbh");
+                nodeosType.InnerText = xxbbh;
+                nodeYwxx.AppendChild(nodeosType);
+
+            }
+            catch (Exception)
+            { }
+            return xmlDocres;
+        }     
+
+        /// <summary>
+        /// Both queries reuse this dictionary and clear it first, so calls on one instance must not
+        /// overlap.
+        /// </summary>
+        IBaseDAO baseDao = BaseDAOFactory.GetBaseDAOSQLite();
+        Dictionary<string, object> dict = new Dictionary<string, object>();
+
+        /// <summary>
+        /// Withdrawal is allowed only when the first row's SQDH value parses to 0.
+        /// </summary>
+        public bool CanRevoke(string sqdh)
+        {
+            ArrayList list = null;
+            try
+            {
+                this.dict.Clear();
+                this.dict.Add("HZTZDH", sqdh);
+                list = this.baseDao.querySQL("aisino.Fwkp.Hzfp.QuerySQDHFromXXFP", this.dict);
+            }
+            catch (BaseException exception)
+            {
+                ExceptionHandler.HandleError(exception);
+            }
+            catch (Exception exception2)
+            {
+                ExceptionHandler.HandleError(exception2);
+            }
+            Dictionary<string, object> dictionary2 = list[0] as Dictionary<string, object>;
+            int jSQDH = int.Parse(dictionary2["SQDH"].ToString());
+            return jSQDH == 0;
+        }
+
+        /// <summary>
+        /// 设置红字信息表撤销状态
+        /// </summary>
+        public bool SetRevokeStatus(string sqdh, string xxbzt)
+        {
+            int num;
+            try
+            {
+                this.dict.Clear();
+                this.dict.Add("SQDH", sqdh);
+                this.dict.Add("XXBZT", xxbzt);
+                num = this.baseDao.updateSQL("aisino.Fwkp.Hzfp.SetRevokeStatus", this.dict);
+            }
+            catch (BaseException exception)
+            {
+                ExceptionHandler.HandleError(exception);
+                return false;
+            }
+            catch (Exception exception2)
+            {
+                ExceptionHandler.HandleError(exception2);
+                return false;
+            }
+            // True only when at least one row changed; an unmatched SQDH yields false.
+            if (num > 0)
+            {
+                return true;
+            }
+            return false;
+        }
+
+
+
+
+    }
+}
