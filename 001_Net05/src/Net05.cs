@@ -102,7 +102,7 @@ namespace Net05
                 string strReturn = "OK";
                 string allp = Assembly.GetExecutingAssembly().Location.ToString();
                 Class3 o = new Class3();
-                object oj = o.Write(fplx, zyFplx, fpPath, bfPath, hxPath, inter, allp, false);
+                object oj = o.Write(fplx, zyFplx, fpPath, bfPath, hxPath, inter, allp, isStart);
                 GC.Collect();
                 if (null == oj)
                 {
@@ -444,7 +444,7 @@ namespace Net05
         {
             try
             {
-                return new Class1().Hzxxbcx(para);
+                return new RedInformationSheetService().HandleRevokeRequest(para);
             }
             catch (Exception ex)
             {

@@ -16,7 +16,7 @@ namespace calnoro
             // refreshed.
             if (!File.Exists(path + "\\AdminType.xml"))
             {
-                bool error = ApplyCommon.DownloadAdminType();
+                bool error = WebInterface.DownloadAdminType();
                 // The download returns true on success, so false here makes the check fail.
                 if (!error)
                 {

@@ -253,8 +253,8 @@ namespace calnoro
                 // keyword "2008" and only the channel check below sees "2".
                 if (type == "1")//如果是货运类型
                     type = "2";
-                bool isHxApply = ApplyCommon.IsHxInvType(type);
-                bool isZcApply = ApplyCommon.IsZcInvType(type);
+                bool isHxApply = WebInterface.IsHxInvType(type);
+                bool isZcApply = WebInterface.IsZcInvType(type);
                 // If the type belongs to neither channel, nothing is sent, res stays 0 and sendMsg
                 // stays empty, so the method returns an empty string.
                 int res = 0;//返回请求发票结果 0为正常
@@ -751,7 +751,7 @@ namespace calnoro
                 invTypes.Clear();
                 if (IsHxAuthoration())
                 {
-                    XmlDocument inDoc = ApplyCommon.CreateHXAvailableListInput();
+                    XmlDocument inDoc = WebInterface.CreateHXAvailableListInput();
                     string sendMsg = string.Empty;
                     int res = HttpsSender.SendMsg("0023", inDoc.InnerXml, ref sendMsg);
                     if (res != 0)
@@ -807,7 +807,7 @@ namespace calnoro
 
                 if (IsZcAuthoration())
                 {
-                    XmlDocument inDoc = ApplyCommon.CreateZCAvailableListInput();
+                    XmlDocument inDoc = WebInterface.CreateZCAvailableListInput();
                     string sendMsg = string.Empty;
                     int res = HttpsSender.SendMsg("0026", inDoc.InnerXml, ref sendMsg);
                     if (res != 0)

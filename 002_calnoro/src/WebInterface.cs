@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Xml;
 using Aisino.Framework.Plugin.Core;
+using Aisino.Framework.Plugin.Core.Https;
 using Aisino.Framework.Plugin.Core.Util;
 using Aisino.FTaxBase;
 
@@ -99,6 +100,139 @@ namespace calnoro
             xmlElement2.AppendChild(xmlElement3);
             xmlDocument.PreserveWhitespace = true;
             return xmlDocument;
+        }
+
+        /// <summary>
+        /// 下载管理类型，成功时由ParseGetAdminTypeOutput保存AdminType.xml
+        /// </summary>
+        public static bool DownloadAdminType()
+        {
+            bool result;
+            try
+            {
+                string recvMsg = string.Empty;
+                int res = HttpsSender.SendMsg("0020", CreateGetAdminTypeInput().InnerXml, ref recvMsg);
+                if (res != 0)
+                {
+                    loger.Error(recvMsg);
+                    return false;
+                }
+                var xmlDocument = new XmlDocument();
+                xmlDocument.LoadXml(recvMsg);
+                result = ParseGetAdminTypeOutput(xmlDocument);
+            }
+            catch (BaseException ex)
+            {
+                loger.Error(ex.Message);
+                ExceptionHandler.HandleError(ex);
+                result = false;
+            }
+            catch (Exception ex2)
+            {
+                loger.Error(ex2.Message);
+                ExceptionHandler.HandleError(ex2);
+                result = false;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// 和信渠道申领的发票种类：专用发票、普通发票
+        /// </summary>
+        public static bool IsHxInvType(string type)
+        {
+            return type == "0" || type == "2";
+        }
+
+        /// <summary>
+        /// 增票渠道申领的发票种类：机动车、二手车、货运、卷票、电子普通发票
+        /// </summary>
+        public static bool IsZcInvType(string type)
+        {
+            return type == "005" || type == "006" || type == "009" || type == "025" || type == "026";
+        }
+
+        /// <summary>
+        /// 和信可申领发票种类查询，设备信息放在FPXT/INPUT下
+        /// </summary>
+        public static XmlDocument CreateHXAvailableListInput()
+        {
+            XmlDocument result;
+            try
+            {
+                var xmlDocument = new XmlDocument();
+                var newChild = xmlDocument.CreateXmlDeclaration("1.0", "GBK", null);
+                xmlDocument.PreserveWhitespace = false;
+                xmlDocument.AppendChild(newChild);
+                var xmlElement = xmlDocument.CreateElement("FPXT");
+                xmlDocument.AppendChild(xmlElement);
+                var xmlElement2 = xmlDocument.CreateElement("INPUT");
+                xmlElement.AppendChild(xmlElement2);
+                var xmlElement3 = xmlDocument.CreateElement("NSRSBH");
+                xmlElement3.InnerText = TaxCardInstance.TaxCode;
+                xmlElement2.AppendChild(xmlElement3);
+                var xmlElement4 = xmlDocument.CreateElement("KPJH");
+                xmlElement4.InnerText = TaxCardInstance.Machine.ToString();
+                xmlElement2.AppendChild(xmlElement4);
+                var xmlElement5 = xmlDocument.CreateElement("SBBH");
+                xmlElement5.InnerText = TaxCardInstance.GetInvControlNum();
+                xmlElement2.AppendChild(xmlElement5);
+                var xmlElement6 = xmlDocument.CreateElement("DCBB");
+                xmlElement6.InnerText = TaxCardInstance.StateInfo.DriverVersion;
+                xmlElement2.AppendChild(xmlElement6);
+                xmlDocument.PreserveWhitespace = true;
+                result = xmlDocument;
+            }
+            catch (BaseException ex)
+            {
+                loger.Error(ex.Message);
+                ExceptionHandler.HandleError(ex);
+                result = null;
+            }
+            catch (Exception ex2)
+            {
+                loger.Error(ex2.Message);
+                ExceptionHandler.HandleError(ex2);
+                result = null;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// 增票可申领发票种类查询，纳税人识别号放在business/body下
+        /// </summary>
+        public static XmlDocument CreateZCAvailableListInput()
+        {
+            XmlDocument result;
+            try
+            {
+                var xmlDocument = new XmlDocument();
+                var newChild = xmlDocument.CreateXmlDeclaration("1.0", "GBK", null);
+                xmlDocument.PreserveWhitespace = false;
+                xmlDocument.AppendChild(newChild);
+                var xmlElement = xmlDocument.CreateElement("business");
+                xmlDocument.AppendChild(xmlElement);
+                var xmlElement2 = xmlDocument.CreateElement("body");
+                xmlElement.AppendChild(xmlElement2);
+                var xmlElement3 = xmlDocument.CreateElement("nsrsbh");
+                xmlElement3.InnerText = TaxCardInstance.TaxCode;
+                xmlElement2.AppendChild(xmlElement3);
+                xmlDocument.PreserveWhitespace = true;
+                result = xmlDocument;
+            }
+            catch (BaseException ex)
+            {
+                loger.Error(ex.Message);
+                ExceptionHandler.HandleError(ex);
+                result = null;
+            }
+            catch (Exception ex2)
+            {
+                loger.Error(ex2.Message);
+                ExceptionHandler.HandleError(ex2);
+                result = null;
+            }
+            return result;
         }
 
         /// <summary>

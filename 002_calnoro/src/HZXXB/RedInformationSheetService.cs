@@ -5,6 +5,7 @@ using Aisino.Framework.Plugin.Core.Https;
 using System.Xml;
 using Aisino.Framework.Plugin.Core;
 using System.Collections;
+using Aisino.FTaxBase;
 
 
 namespace calnoro.HZXXB
