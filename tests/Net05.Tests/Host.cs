@@ -27,6 +27,16 @@ namespace Net05.Tests
             }
         }
 
+        /// <summary>
+        /// The tax authority's records, to read or to change and save back.
+        /// </summary>
+        public static XmlDocument Authority()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(Path.Combine(Bin, "authority.xml"));
+            return doc;
+        }
+
         public static XmlDocument Xml(string text)
         {
             XmlDocument doc = new XmlDocument();
