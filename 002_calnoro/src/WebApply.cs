@@ -317,8 +317,8 @@ namespace calnoro
         }
         /// <summary>
         /// Finds the first list item whose display text holds the keyword for the type: "2" matches
-        /// "2016", "1" matches "2008", "026" matches "电子普通发票". Any other type leaves the keyword
-        /// empty, and since every string contains "", item 0 is picked.
+        /// "2016", "1" matches "2008", "026" matches "电子普通发票". Any other type has no keyword and
+        /// matches the item whose kind code (part [2] of its value) equals the type.
         /// </summary>
         private bool CheckType(string type)
         {
@@ -338,7 +338,8 @@ namespace calnoro
             for (int i = 0; i < cmb_InvType.Items.Count; i++)
             {
                 string itemStr = cmb_InvType.GetItemText(cmb_InvType.Items[i]);
-                if (itemStr.Contains(keyword))
+                string itemKind = ((DataRowView)cmb_InvType.Items[i])["value"].ToString().Split(';')[2];
+                if (keyword == string.Empty ? itemKind == type : itemStr.Contains(keyword))
                 {
                     cmb_InvType.SelectedIndex = i;
                     flag = true;
@@ -501,10 +502,10 @@ namespace calnoro
                     }
                     else
                     {
-                        // When no kind is stored, the code is picked by the position of the
-                        // selected invoice type: 0 gives "201", 1 gives "202", 2 gives "227". Any
-                        // other position leaves ZJLX empty.
-                        switch (cmb_InvType.SelectedIndex)
+                        // When no kind is stored, the code is picked by the selected row of the
+                        // ID kind table, as the constructor maps it: 0 gives "201", 1 gives "227",
+                        // 2 gives "202". Any other row leaves ZJLX empty.
+                        switch (cmb_IDKind.SelectedIndex)
                         {
                             case 0:
                                 {
@@ -513,12 +514,12 @@ namespace calnoro
                                 }
                             case 1:
                                 {
-                                    elt_ZJLX.InnerText = "202";
+                                    elt_ZJLX.InnerText = "227";
                                     break;
                                 }
                             case 2:
                                 {
-                                    elt_ZJLX.InnerText = "227";
+                                    elt_ZJLX.InnerText = "202";
                                     break;
                                 }
                         }
@@ -619,7 +620,7 @@ namespace calnoro
                 xe_body.AppendChild(xe_slsl);
                 XmlElement xe_slsj = doc.CreateElement("slsj");
                 // The request time comes from the tax card clock, not the PC clock.
-                xe_slsj.InnerText = TaxCardInstance.TaxClock.ToString("yyyyMMddhhmmss");
+                xe_slsj.InnerText = TaxCardInstance.TaxClock.ToString("yyyyMMddHHmmss");
                 xe_body.AppendChild(xe_slsj);
                 XmlElement xe_fpzl_dm = doc.CreateElement("fpzl_dm");
                 xe_fpzl_dm.InnerText = lbl_TypeCode.Text;
@@ -633,7 +634,7 @@ namespace calnoro
                     }
                     else
                     {
-                        switch (cmb_InvType.SelectedIndex)
+                        switch (cmb_IDKind.SelectedIndex)
                         {
                             case 0:
                                 {
@@ -642,12 +643,12 @@ namespace calnoro
                                 }
                             case 1:
                                 {
-                                    xe_zjlx.InnerText = "202";
+                                    xe_zjlx.InnerText = "227";
                                     break;
                                 }
                             case 2:
                                 {
-                                    xe_zjlx.InnerText = "227";
+                                    xe_zjlx.InnerText = "202";
                                     break;
                                 }
                         }
@@ -785,7 +786,9 @@ namespace calnoro
                                 odoc.Load(cofPath + "\\HxAvailableListOutput.xml");
                                 string err = string.Empty;
                                 // A failed parse may already have added rows and rights before it
-                                // stopped, and the cached reply is then parsed on top of them.
+                                // stopped; they are dropped so the cached reply replaces them.
+                                invTypes.Clear();
+                                InitializeWebAuthorization();
                                 ParseHXAvailableListOutput(odoc, out err);
                             }
                         }
@@ -827,11 +830,18 @@ namespace calnoro
                         outDoc.LoadXml(sendMsg);
                         outDoc.Save(cofPath + "\\ZcAvailableListOutput-Update.xml");
                         string msg = string.Empty;
+                        int hxRows = invTypes.Rows.Count;
+                        bool[] hxRights = (bool[])webAuthorization.Clone();
                         if (!ParseZCAvailableListOutput(outDoc, out msg))
                         {
                             loger.Error(msg);
                             if (File.Exists(cofPath + "\\ZcAvailableListOutput.xml"))
                             {
+                                // As for HX, the rows and rights the failed parse added are dropped
+                                // so the cached reply replaces them.
+                                while (invTypes.Rows.Count > hxRows)
+                                    invTypes.Rows.RemoveAt(hxRows);
+                                webAuthorization = hxRights;
                                 XmlDocument outDoc2 = new XmlDocument();
                                 outDoc2.Load(cofPath + "\\ZcAvailableListOutput.xml");
                                 string msg2 = string.Empty;
@@ -1236,7 +1246,7 @@ namespace calnoro
         /// <returns></returns>
         private bool IsZcAuthoration()
         {
-            return TaxCardInstance.QYLX.ISJDC || TaxCardInstance.QYLX.ISHY || TaxCardInstance.QYLX.ISPTFPDZ || TaxCardInstance.QYLX.ISESC;
+            return TaxCardInstance.QYLX.ISJDC || TaxCardInstance.QYLX.ISHY || TaxCardInstance.QYLX.ISPTFPJSP || TaxCardInstance.QYLX.ISPTFPDZ || TaxCardInstance.QYLX.ISESC;
         }
 
         private void InitializeComponent()

@@ -1,5 +1,5 @@
-// Stand-in for the host's tax card device (Aisino.FTaxBase). Its identity and invoice-kind flags (QYLX)
-// are TaxCard.* keys of the host settings; the two confirmation writes set RetCode/ErrCode from the data
+// Stand-in for the host's tax card device (Aisino.FTaxBase). Its identity, clock and invoice-kind flags
+// (QYLX) are TaxCard.* keys of the host settings; the two confirmation writes set RetCode/ErrCode from the data
 // they are given: an empty confirmation is refused.
 using System;
 using System.Security.Cryptography;
@@ -25,9 +25,16 @@ namespace Aisino.FTaxBase
             get { return PropertyUtil.GetValue("TaxCard.CompressCode"); }
         }
 
+        /// <summary>
+        /// The device clock: TaxCard.Clock (yyyyMMddHHmmss) where set, else the PC clock.
+        /// </summary>
         public DateTime TaxClock
         {
-            get { return DateTime.Now; }
+            get
+            {
+                string clock = PropertyUtil.GetValue("TaxCard.Clock");
+                return clock == string.Empty ? DateTime.Now : DateTime.ParseExact(clock, "yyyyMMddHHmmss", null);
+            }
         }
 
         public QYLX QYLX { get; } = new QYLX();

@@ -81,8 +81,8 @@ namespace Aisino.Framework.Plugin.Core.Https
         /// </summary>
         private static bool Apply(XmlDocument reply, XmlElement taxpayer, bool hx, XmlDocument request)
         {
-            string[] names = { "fpzl", "slsl", "zjlx", "zjhm", "jbrxm" };
-            string[] fields = hx ? new[] { "FPZL", "SLSL", "ZJLX", "ZJHM", "JBRXM" } : new[] { "fplx_dm", "slsl", "zjlx", "zjhm", "jbrxm" };
+            string[] names = { "fpzl", "slsl", "zjlx", "zjhm", "jbrxm", "slsj" };
+            string[] fields = hx ? new[] { "FPZL", "SLSL", "ZJLX", "ZJHM", "JBRXM", "SLSJ" } : new[] { "fplx_dm", "slsl", "zjlx", "zjhm", "jbrxm", "slsj" };
             XmlElement kind = Find(taxpayer, hx ? "kind[@channel='HX']" : "kind[@channel='ZC']", "fpzl", Value(request, fields[0]));
             int count;
             int error = taxpayer == null ? 1 : kind == null ? 2

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Xml;
+using Aisino.Framework.Plugin.Core.Util;
 using Xunit;
 using static Net05.Tests.Host;
 
@@ -16,10 +17,13 @@ namespace Net05.Tests
         public void EInvoicesGetANewApplicationNumber()
         {
             Reset();
+            PropertyUtil.SetProperty("TaxCard.Clock", "20161201143000");
             var reply = Xml(Fpsl("026", "5"));
             Assert.Equal("0000", Text(reply, "//CODE"));
             Assert.Equal("0", Text(reply, "//SQZT"));
             Assert.Equal("1", Text(reply, "//SLXH"));
+            // The request time is sent on the 24-hour clock.
+            Assert.Equal("20161201143000", ((XmlElement)Authority().SelectSingleNode("//application")).GetAttribute("slsj"));
         }
 
         [Fact]
@@ -39,8 +43,8 @@ namespace Net05.Tests
             var overLimit = Xml(Fpsl("2", "101"));
             Assert.Equal("9999", Text(overLimit, "//CODE"));
             Assert.Equal("申领数量须为1至100的整数", Text(overLimit, "//MESS"));
-            // "025" has no keyword, so the first kind (an HX kind) goes to the ZC channel, which doesn't grant it.
-            var notGranted = Xml(Fpsl("025", "1"));
+            // "009" is matched by its code in the HX list but goes to the ZC channel, which doesn't grant it.
+            var notGranted = Xml(Fpsl("009", "1"));
             Assert.Equal("9999", Text(notGranted, "//CODE"));
             Assert.Equal("未核定该发票种类", Text(notGranted, "//MESS"));
             Assert.Null(Authority().SelectSingleNode("//application"));
@@ -69,6 +73,30 @@ namespace Net05.Tests
         }
 
         [Fact]
+        public void KindWithoutKeywordIsMatchedByItsCode()
+        {
+            Reset();
+            var records = Authority();
+            var roll = records.CreateElement("kind");
+            roll.SetAttribute("channel", "ZC");
+            roll.SetAttribute("fpzl", "025");
+            roll.SetAttribute("name", "增值税普通发票(卷票)");
+            roll.SetAttribute("code", "12");
+            roll.SetAttribute("limit", "50");
+            records.SelectSingleNode("//taxpayer").AppendChild(roll);
+            records.Save(Path.Combine(Bin, "authority.xml"));
+            Assert.Equal("00", Text(Xml(Fpsl("025", "3")), "//returnCode"));
+            Assert.Equal("025", ((XmlElement)Authority().SelectSingleNode("//application")).GetAttribute("fpzl"));
+            // A card authorized for roll invoices alone still fetches the ZC list.
+            foreach (string flag in new[] { "ISZYFP", "ISPTFP", "ISHY", "ISPTFPDZ" })
+            {
+                PropertyUtil.SetProperty("TaxCard.QYLX." + flag, "false");
+            }
+            PropertyUtil.SetProperty("TaxCard.QYLX.ISPTFPJSP", "true");
+            Assert.Equal("00", Text(Xml(Fpsl("025", "3")), "//returnCode"));
+        }
+
+        [Fact]
         public void AgentModeSendsTheStoredExecutive()
         {
             Reset();
@@ -83,6 +111,10 @@ namespace Net05.Tests
             Fpsl("026", "1");
             Assert.True(File.Exists(Path.Combine(Bin, "AdminType.xml")));
             Fpsl("2", "1");
+            // With no stored kind, the selected ID kind (the first) gives the code on both channels.
+            PropertyUtil.SetProperty("Aisino.Fwkp.Fplygl.WLSL_5.ExcutiveIDKind", string.Empty);
+            Fpsl("2", "1");
+            Fpsl("026", "1");
             foreach (XmlElement agent in Authority().SelectNodes("//application"))
             {
                 Assert.Equal("201", agent.GetAttribute("zjlx"));
