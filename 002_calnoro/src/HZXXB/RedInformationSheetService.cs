@@ -146,7 +146,7 @@ namespace calnoro.HZXXB
 
             }
             catch (Exception)
-            { }
+            { throw; }
             return xmlDocres;
         }     
 
@@ -158,7 +158,8 @@ namespace calnoro.HZXXB
         Dictionary<string, object> dict = new Dictionary<string, object>();
 
         /// <summary>
-        /// Withdrawal is allowed only when the first row's SQDH value parses to 0.
+        /// Withdrawal is allowed only when the first row's SQDH value parses to 0; a failed or
+        /// empty query refuses it.
         /// </summary>
         public bool CanRevoke(string sqdh)
         {
@@ -176,6 +177,11 @@ namespace calnoro.HZXXB
             catch (Exception exception2)
             {
                 ExceptionHandler.HandleError(exception2);
+            }
+            // A failed or empty query refuses the withdrawal.
+            if (list == null || list.Count == 0)
+            {
+                return false;
             }
             Dictionary<string, object> dictionary2 = list[0] as Dictionary<string, object>;
             int jSQDH = int.Parse(dictionary2["SQDH"].ToString());
