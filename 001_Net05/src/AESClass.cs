@@ -61,6 +61,10 @@ namespace Net05
             {
                 result = null;
             }
+            finally
+            {
+                aes.Dispose();
+            }
             return result;
         }
 
@@ -121,6 +125,10 @@ namespace Net05
             catch (Exception obj)
             {
                 result = null;
+            }
+            finally
+            {
+                aes.Dispose();
             }
             return result;
         }
