@@ -100,17 +100,17 @@ namespace Net05
             try
             {
                 string strReturn = "OK";
-                string allp = Assembly.GetExecutingAssembly().Location.ToString();
-                Class3 o = new Class3();
-                object oj = o.Write(fplx, zyFplx, fpPath, bfPath, hxPath, inter, allp, isStart);
+                string dllPath = Assembly.GetExecutingAssembly().Location;
+                AutoImportSettings settings = new AutoImportSettings();
+                object result = settings.Write(fplx, zyFplx, fpPath, bfPath, hxPath, inter, dllPath, isStart);
                 GC.Collect();
-                if (null == oj)
+                if (null == result)
                 {
                     return strReturn;
                 }
                 else
                 {
-                    return oj.ToString();
+                    return result.ToString();
                 }
             }
             catch (Exception ex)
@@ -244,12 +244,12 @@ namespace Net05
                     Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
                     foreach (Assembly ass in assemblies)
                     {
-                        string assNmae = ass.FullName;
-                        if (assNmae.Contains("Aisino.Fwkp.Fptk,"))
+                        string assName = ass.FullName;
+                        if (assName.Contains("Aisino.Fwkp.Fptk,"))
                         {
                             assemblyFptk = ass;
                         }
-                        if (assNmae.Contains("Aisino.Fwkp.BusinessObject"))
+                        if (assName.Contains("Aisino.Fwkp.BusinessObject"))
                         {
                             assemblyBusiness = ass;
                         }
@@ -297,7 +297,7 @@ namespace Net05
                         if (pId == pro[0].Id)
                         {
                             StringBuilder title = new StringBuilder(512);
-                            int nRet = GetWindowText(hWnd, title, title.Capacity);
+                            GetWindowText(hWnd, title, title.Capacity);
                             if (title.ToString().Contains(titleNameA) || title.ToString().Contains(titleNameB))
                             {
                                 ptr = hWnd;
@@ -472,7 +472,7 @@ namespace Net05
         }
         public void Response()
         {
-            string str = TestXMl();
+            TestXMl();
         }
         private string TestXMl()
         {

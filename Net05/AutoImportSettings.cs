@@ -6,11 +6,11 @@ namespace Net05
     /// <summary>
     /// 将自动导入设置写给票据交换引擎：Net05.dll所在目录下的AutoImport_发票类型.xml
     /// </summary>
-    public class Class3
+    public class AutoImportSettings
     {
-        public object Write(string fplx, string zyFplx, string fpPath, string bfPath, string hxPath, string inter, string allp, bool isStart)
+        public object Write(string fplx, string zyFplx, string fpPath, string bfPath, string hxPath, string inter, string dllPath, bool isStart)
         {
-            new Log().CheckLog(allp);
+            new Log().CheckLog(dllPath);
             int interval;
             if (!int.TryParse(inter, out interval) || interval <= 0)
             {
@@ -26,7 +26,7 @@ namespace Net05
                 xe.InnerText = items[i, 1];
                 root.AppendChild(xe);
             }
-            xmldoc.Save(Path.Combine(Path.GetDirectoryName(allp), "AutoImport_" + fplx + ".xml"));
+            xmldoc.Save(Path.Combine(Path.GetDirectoryName(dllPath), "AutoImport_" + fplx + ".xml"));
             return null;
         }
     }
