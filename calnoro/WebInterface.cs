@@ -51,31 +51,31 @@ namespace calnoro
                 var xmlDocument = new XmlDocument();
                 // Every request declares GBK encoding, so the text has to be written out in GBK
                 // when it is sent.
-                var newChild = xmlDocument.CreateXmlDeclaration("1.0", "GBK", null);
+                var xmldecl = xmlDocument.CreateXmlDeclaration("1.0", "GBK", null);
                 xmlDocument.PreserveWhitespace = false;
-                xmlDocument.AppendChild(newChild);
-                var xmlElement = xmlDocument.CreateElement("FPXT");
-                xmlDocument.AppendChild(xmlElement);
-                var xmlElement2 = xmlDocument.CreateElement("INPUT");
-                xmlElement.AppendChild(xmlElement2);
-                var xmlElement3 = xmlDocument.CreateElement("NSRSBH");
-                xmlElement3.InnerText = ShareVariables.staticTaxCardInstance.TaxCode;
-                xmlElement2.AppendChild(xmlElement3);
+                xmlDocument.AppendChild(xmldecl);
+                var elt_FPXT = xmlDocument.CreateElement("FPXT");
+                xmlDocument.AppendChild(elt_FPXT);
+                var elt_INPUT = xmlDocument.CreateElement("INPUT");
+                elt_FPXT.AppendChild(elt_INPUT);
+                var elt_NSRSBH = xmlDocument.CreateElement("NSRSBH");
+                elt_NSRSBH.InnerText = ShareVariables.staticTaxCardInstance.TaxCode;
+                elt_INPUT.AppendChild(elt_NSRSBH);
                 // Whitespace preservation is switched off while the nodes are built and switched
                 // back on before returning, so no indentation nodes get into the request.
                 xmlDocument.PreserveWhitespace = true;
                 result = xmlDocument;
             }
-            catch (BaseException ex)
+            catch (BaseException be)
             {
-                loger.Error(ex.Message);
-                ExceptionHandler.HandleError(ex);
+                loger.Error(be.Message);
+                ExceptionHandler.HandleError(be);
                 result = null;
             }
-            catch (Exception ex2)
+            catch (Exception e)
             {
-                loger.Error(ex2.Message);
-                ExceptionHandler.HandleError(ex2);
+                loger.Error(e.Message);
+                ExceptionHandler.HandleError(e);
                 result = null;
             }
             return result;
@@ -88,16 +88,16 @@ namespace calnoro
         public static XmlDocument CreateGetAdminTypeInput()
         {
             var xmlDocument = new XmlDocument();
-            var newChild = xmlDocument.CreateXmlDeclaration("1.0", "GBK", null);
+            var xmldecl = xmlDocument.CreateXmlDeclaration("1.0", "GBK", null);
             xmlDocument.PreserveWhitespace = false;
-            xmlDocument.AppendChild(newChild);
-            var xmlElement = xmlDocument.CreateElement("FPXT");
-            xmlDocument.AppendChild(xmlElement);
-            var xmlElement2 = xmlDocument.CreateElement("INPUT");
-            xmlElement.AppendChild(xmlElement2);
-            var xmlElement3 = xmlDocument.CreateElement("BUSINESSID");
-            xmlElement3.InnerText = "ZGLX_CX";
-            xmlElement2.AppendChild(xmlElement3);
+            xmlDocument.AppendChild(xmldecl);
+            var elt_FPXT = xmlDocument.CreateElement("FPXT");
+            xmlDocument.AppendChild(elt_FPXT);
+            var elt_INPUT = xmlDocument.CreateElement("INPUT");
+            elt_FPXT.AppendChild(elt_INPUT);
+            var elt_BUSINESSID = xmlDocument.CreateElement("BUSINESSID");
+            elt_BUSINESSID.InnerText = "ZGLX_CX";
+            elt_INPUT.AppendChild(elt_BUSINESSID);
             xmlDocument.PreserveWhitespace = true;
             return xmlDocument;
         }
@@ -121,16 +121,16 @@ namespace calnoro
                 xmlDocument.LoadXml(recvMsg);
                 result = ParseGetAdminTypeOutput(xmlDocument);
             }
-            catch (BaseException ex)
+            catch (BaseException be)
             {
-                loger.Error(ex.Message);
-                ExceptionHandler.HandleError(ex);
+                loger.Error(be.Message);
+                ExceptionHandler.HandleError(be);
                 result = false;
             }
-            catch (Exception ex2)
+            catch (Exception e)
             {
-                loger.Error(ex2.Message);
-                ExceptionHandler.HandleError(ex2);
+                loger.Error(e.Message);
+                ExceptionHandler.HandleError(e);
                 result = false;
             }
             return result;
@@ -161,38 +161,38 @@ namespace calnoro
             try
             {
                 var xmlDocument = new XmlDocument();
-                var newChild = xmlDocument.CreateXmlDeclaration("1.0", "GBK", null);
+                var xmldecl = xmlDocument.CreateXmlDeclaration("1.0", "GBK", null);
                 xmlDocument.PreserveWhitespace = false;
-                xmlDocument.AppendChild(newChild);
-                var xmlElement = xmlDocument.CreateElement("FPXT");
-                xmlDocument.AppendChild(xmlElement);
-                var xmlElement2 = xmlDocument.CreateElement("INPUT");
-                xmlElement.AppendChild(xmlElement2);
-                var xmlElement3 = xmlDocument.CreateElement("NSRSBH");
-                xmlElement3.InnerText = TaxCardInstance.TaxCode;
-                xmlElement2.AppendChild(xmlElement3);
-                var xmlElement4 = xmlDocument.CreateElement("KPJH");
-                xmlElement4.InnerText = TaxCardInstance.Machine.ToString();
-                xmlElement2.AppendChild(xmlElement4);
-                var xmlElement5 = xmlDocument.CreateElement("SBBH");
-                xmlElement5.InnerText = TaxCardInstance.GetInvControlNum();
-                xmlElement2.AppendChild(xmlElement5);
-                var xmlElement6 = xmlDocument.CreateElement("DCBB");
-                xmlElement6.InnerText = TaxCardInstance.StateInfo.DriverVersion;
-                xmlElement2.AppendChild(xmlElement6);
+                xmlDocument.AppendChild(xmldecl);
+                var elt_FPXT = xmlDocument.CreateElement("FPXT");
+                xmlDocument.AppendChild(elt_FPXT);
+                var elt_INPUT = xmlDocument.CreateElement("INPUT");
+                elt_FPXT.AppendChild(elt_INPUT);
+                var elt_NSRSBH = xmlDocument.CreateElement("NSRSBH");
+                elt_NSRSBH.InnerText = TaxCardInstance.TaxCode;
+                elt_INPUT.AppendChild(elt_NSRSBH);
+                var elt_KPJH = xmlDocument.CreateElement("KPJH");
+                elt_KPJH.InnerText = TaxCardInstance.Machine.ToString();
+                elt_INPUT.AppendChild(elt_KPJH);
+                var elt_SBBH = xmlDocument.CreateElement("SBBH");
+                elt_SBBH.InnerText = TaxCardInstance.GetInvControlNum();
+                elt_INPUT.AppendChild(elt_SBBH);
+                var elt_DCBB = xmlDocument.CreateElement("DCBB");
+                elt_DCBB.InnerText = TaxCardInstance.StateInfo.DriverVersion;
+                elt_INPUT.AppendChild(elt_DCBB);
                 xmlDocument.PreserveWhitespace = true;
                 result = xmlDocument;
             }
-            catch (BaseException ex)
+            catch (BaseException be)
             {
-                loger.Error(ex.Message);
-                ExceptionHandler.HandleError(ex);
+                loger.Error(be.Message);
+                ExceptionHandler.HandleError(be);
                 result = null;
             }
-            catch (Exception ex2)
+            catch (Exception e)
             {
-                loger.Error(ex2.Message);
-                ExceptionHandler.HandleError(ex2);
+                loger.Error(e.Message);
+                ExceptionHandler.HandleError(e);
                 result = null;
             }
             return result;
@@ -207,29 +207,29 @@ namespace calnoro
             try
             {
                 var xmlDocument = new XmlDocument();
-                var newChild = xmlDocument.CreateXmlDeclaration("1.0", "GBK", null);
+                var xmldecl = xmlDocument.CreateXmlDeclaration("1.0", "GBK", null);
                 xmlDocument.PreserveWhitespace = false;
-                xmlDocument.AppendChild(newChild);
-                var xmlElement = xmlDocument.CreateElement("business");
-                xmlDocument.AppendChild(xmlElement);
-                var xmlElement2 = xmlDocument.CreateElement("body");
-                xmlElement.AppendChild(xmlElement2);
-                var xmlElement3 = xmlDocument.CreateElement("nsrsbh");
-                xmlElement3.InnerText = TaxCardInstance.TaxCode;
-                xmlElement2.AppendChild(xmlElement3);
+                xmlDocument.AppendChild(xmldecl);
+                var xe_business = xmlDocument.CreateElement("business");
+                xmlDocument.AppendChild(xe_business);
+                var xe_body = xmlDocument.CreateElement("body");
+                xe_business.AppendChild(xe_body);
+                var xe_nsrsbh = xmlDocument.CreateElement("nsrsbh");
+                xe_nsrsbh.InnerText = TaxCardInstance.TaxCode;
+                xe_body.AppendChild(xe_nsrsbh);
                 xmlDocument.PreserveWhitespace = true;
                 result = xmlDocument;
             }
-            catch (BaseException ex)
+            catch (BaseException be)
             {
-                loger.Error(ex.Message);
-                ExceptionHandler.HandleError(ex);
+                loger.Error(be.Message);
+                ExceptionHandler.HandleError(be);
                 result = null;
             }
-            catch (Exception ex2)
+            catch (Exception e)
             {
-                loger.Error(ex2.Message);
-                ExceptionHandler.HandleError(ex2);
+                loger.Error(e.Message);
+                ExceptionHandler.HandleError(e);
                 result = null;
             }
             return result;
@@ -246,75 +246,75 @@ namespace calnoro
             try
             {
                 var xmlDocument = new XmlDocument();
-                var newChild = xmlDocument.CreateXmlDeclaration("1.0", "GBK", null);
+                var xmldecl = xmlDocument.CreateXmlDeclaration("1.0", "GBK", null);
                 xmlDocument.PreserveWhitespace = false;
-                xmlDocument.AppendChild(newChild);
-                var xmlElement = xmlDocument.CreateElement("FPXT");
-                xmlDocument.AppendChild(xmlElement);
-                var xmlElement2 = xmlDocument.CreateElement("INPUT");
-                xmlElement.AppendChild(xmlElement2);
-                var xmlElement3 = xmlDocument.CreateElement("TYPE");
-                xmlElement3.InnerText = "1";
-                xmlElement2.AppendChild(xmlElement3);
-                var xmlElement4 = xmlDocument.CreateElement("PROTOCOL");
+                xmlDocument.AppendChild(xmldecl);
+                var elt_FPXT = xmlDocument.CreateElement("FPXT");
+                xmlDocument.AppendChild(elt_FPXT);
+                var elt_INPUT = xmlDocument.CreateElement("INPUT");
+                elt_FPXT.AppendChild(elt_INPUT);
+                var elt_TYPE = xmlDocument.CreateElement("TYPE");
+                elt_TYPE.InnerText = "1";
+                elt_INPUT.AppendChild(elt_TYPE);
+                var elt_PROTOCOL = xmlDocument.CreateElement("PROTOCOL");
                 // This is the same buffVersion that ParseReturnOutput later uses to pick the
                 // device call, so both calls must be given the same value.
-                xmlElement4.InnerText = buffVersion.ToString();
-                xmlElement2.AppendChild(xmlElement4);
-                var xmlElement5 = xmlDocument.CreateElement("NSRSBH");
-                xmlElement5.InnerText = TaxCardInstance.TaxCode;
-                xmlElement2.AppendChild(xmlElement5);
-                var xmlElement6 = xmlDocument.CreateElement("KPJH");
-                xmlElement6.InnerText = TaxCardInstance.Machine.ToString();
-                xmlElement2.AppendChild(xmlElement6);
-                var xmlElement7 = xmlDocument.CreateElement("SBBH");
-                xmlElement7.InnerText = TaxCardInstance.GetInvControlNum();
-                xmlElement2.AppendChild(xmlElement7);
-                var xmlElement8 = xmlDocument.CreateElement("DCBB");
-                xmlElement8.InnerText = TaxCardInstance.StateInfo.DriverVersion;
-                xmlElement2.AppendChild(xmlElement8);
-                var xmlElement9 = xmlDocument.CreateElement("HASH");
-                xmlElement9.InnerText = DownloadCommon.GetDecimalStr(TaxCardInstance.Get9BitHashTaxCode());
-                xmlElement2.AppendChild(xmlElement9);
-                var xmlElement10 = xmlDocument.CreateElement("YSSH");
-                xmlElement10.InnerText = TaxCardInstance.CompressCode;
-                xmlElement2.AppendChild(xmlElement10);
-                var xmlElement11 = xmlDocument.CreateElement("CZLX");
-                xmlElement11.InnerText = "F3";
-                xmlElement2.AppendChild(xmlElement11);
-                var xmlElement12 = xmlDocument.CreateElement("THJS");
-                xmlElement2.AppendChild(xmlElement12);
-                var xmlElement13 = xmlDocument.CreateElement("FPZL");
-                xmlElement13.InnerText = volumeInfo.Kind.ToString();
-                xmlElement12.AppendChild(xmlElement13);
-                var xmlElement14 = xmlDocument.CreateElement("LBDM");
-                xmlElement14.InnerText = volumeInfo.TypeCode;
-                xmlElement12.AppendChild(xmlElement14);
-                var xmlElement15 = xmlDocument.CreateElement("QSHM");
+                elt_PROTOCOL.InnerText = buffVersion.ToString();
+                elt_INPUT.AppendChild(elt_PROTOCOL);
+                var elt_NSRSBH = xmlDocument.CreateElement("NSRSBH");
+                elt_NSRSBH.InnerText = TaxCardInstance.TaxCode;
+                elt_INPUT.AppendChild(elt_NSRSBH);
+                var elt_KPJH = xmlDocument.CreateElement("KPJH");
+                elt_KPJH.InnerText = TaxCardInstance.Machine.ToString();
+                elt_INPUT.AppendChild(elt_KPJH);
+                var elt_SBBH = xmlDocument.CreateElement("SBBH");
+                elt_SBBH.InnerText = TaxCardInstance.GetInvControlNum();
+                elt_INPUT.AppendChild(elt_SBBH);
+                var elt_DCBB = xmlDocument.CreateElement("DCBB");
+                elt_DCBB.InnerText = TaxCardInstance.StateInfo.DriverVersion;
+                elt_INPUT.AppendChild(elt_DCBB);
+                var elt_HASH = xmlDocument.CreateElement("HASH");
+                elt_HASH.InnerText = DownloadCommon.GetDecimalStr(TaxCardInstance.Get9BitHashTaxCode());
+                elt_INPUT.AppendChild(elt_HASH);
+                var elt_YSSH = xmlDocument.CreateElement("YSSH");
+                elt_YSSH.InnerText = TaxCardInstance.CompressCode;
+                elt_INPUT.AppendChild(elt_YSSH);
+                var elt_CZLX = xmlDocument.CreateElement("CZLX");
+                elt_CZLX.InnerText = "F3";
+                elt_INPUT.AppendChild(elt_CZLX);
+                var elt_THJS = xmlDocument.CreateElement("THJS");
+                elt_INPUT.AppendChild(elt_THJS);
+                var elt_FPZL = xmlDocument.CreateElement("FPZL");
+                elt_FPZL.InnerText = volumeInfo.Kind.ToString();
+                elt_THJS.AppendChild(elt_FPZL);
+                var elt_LBDM = xmlDocument.CreateElement("LBDM");
+                elt_LBDM.InnerText = volumeInfo.TypeCode;
+                elt_THJS.AppendChild(elt_LBDM);
+                var elt_QSHM = xmlDocument.CreateElement("QSHM");
                 // The start number is padded to eight digits, so "123" is sent as "00000123".
                 // Longer values are sent unchanged.
-                xmlElement15.InnerText = volumeInfo.Number.PadLeft(8, '0');
-                xmlElement12.AppendChild(xmlElement15);
-                var xmlElement16 = xmlDocument.CreateElement("FPFS");
-                xmlElement16.InnerText = volumeInfo.Count.ToString();
-                xmlElement12.AppendChild(xmlElement16);
-                var xmlElement17 = xmlDocument.CreateElement("FLAG");
+                elt_QSHM.InnerText = volumeInfo.Number.PadLeft(8, '0');
+                elt_THJS.AppendChild(elt_QSHM);
+                var elt_FPFS = xmlDocument.CreateElement("FPFS");
+                elt_FPFS.InnerText = volumeInfo.Count.ToString();
+                elt_THJS.AppendChild(elt_FPFS);
+                var elt_FLAG = xmlDocument.CreateElement("FLAG");
                 // A null Buffer makes ToBase64String throw, so the method returns null.
-                xmlElement17.InnerText = Convert.ToBase64String(volumeInfo.Buffer);
-                xmlElement12.AppendChild(xmlElement17);
+                elt_FLAG.InnerText = Convert.ToBase64String(volumeInfo.Buffer);
+                elt_THJS.AppendChild(elt_FLAG);
                 xmlDocument.PreserveWhitespace = true;
                 result = xmlDocument;
             }
-            catch (BaseException ex)
+            catch (BaseException be)
             {
-                loger.Error(ex.Message);
-                ExceptionHandler.HandleError(ex);
+                loger.Error(be.Message);
+                ExceptionHandler.HandleError(be);
                 result = null;
             }
-            catch (Exception ex2)
+            catch (Exception e)
             {
-                loger.Error(ex2.Message);
-                ExceptionHandler.HandleError(ex2);
+                loger.Error(e.Message);
+                ExceptionHandler.HandleError(e);
                 result = null;
             }
             return result;
@@ -327,12 +327,11 @@ namespace calnoro
         /// </summary>
         public static bool ParseGetAdminTypeOutput(XmlDocument doc)
         {
-            var xmlNode = doc.SelectSingleNode("//CODE");
-            doc.SelectSingleNode("//MESS");
-            if (xmlNode.InnerText.Equals("0000"))
+            var nodecode = doc.SelectSingleNode("//CODE");
+            if (nodecode.InnerText.Equals("0000"))
             {
-                var innerText = doc.SelectSingleNode("//ZGLX").InnerText;
-                if (innerText.Equals("CTAIS2.0") || innerText.Equals("JS"))
+                var zglx = doc.SelectSingleNode("//ZGLX").InnerText;
+                if (zglx.Equals("CTAIS2.0") || zglx.Equals("JS"))
                 {
                     doc.Save(ShareVariables.cofPath + "\\AdminType.xml");
                     return true;
@@ -352,28 +351,28 @@ namespace calnoro
             try
             {
                 var invVolumeApp = new InvVolumeApp();
-                var xmlNode = doc.SelectSingleNode("//CODE");
-                var xmlNode2 = doc.SelectSingleNode("//MESS");
-                if (!xmlNode.InnerText.Equals("0000"))
+                var nodecode = doc.SelectSingleNode("//CODE");
+                var nodemess = doc.SelectSingleNode("//MESS");
+                if (!nodecode.InnerText.Equals("0000"))
                 {
                     isDeviceError = false;
-                    msg = xmlNode2.InnerText;
+                    msg = nodemess.InnerText;
                     result = false;
                 }
                 else
                 {
-                    var xmlNode3 = doc.SelectSingleNode("//FPJJSMW");
-                    var array = Convert.FromBase64String(xmlNode3.InnerText);
+                    var nodeFpjjsmw = doc.SelectSingleNode("//FPJJSMW");
+                    var confirmData = Convert.FromBase64String(nodeFpjjsmw.InnerText);
                     // buffVersion 1 takes the extended-confirm call, and 0 takes the sub-result
                     // write. Any other value calls neither, and the result then rests on whatever
                     // RetCode the card already holds.
                     if (1 == buffVersion)
                     {
-                        TaxCardInstance.NRetInvExtInvConfirm(ExtInvType.ExtremeInvConfirm, array, array.Length);
+                        TaxCardInstance.NRetInvExtInvConfirm(ExtInvType.ExtremeInvConfirm, confirmData, confirmData.Length);
                     }
                     else if (buffVersion == 0)
                     {
-                        TaxCardInstance.NRetInvWriteSubResult(array);
+                        TaxCardInstance.NRetInvWriteSubResult(confirmData);
                     }
                     if (TaxCardInstance.RetCode != 0)
                     {
@@ -389,20 +388,20 @@ namespace calnoro
                     }
                 }
             }
-            catch (BaseException ex)
+            catch (BaseException be)
             {
-                loger.Error(ex.Message);
-                ExceptionHandler.HandleError(ex);
+                loger.Error(be.Message);
+                ExceptionHandler.HandleError(be);
                 isDeviceError = false;
-                msg = ex.Message;
+                msg = be.Message;
                 result = false;
             }
-            catch (Exception ex2)
+            catch (Exception e)
             {
-                loger.Error(ex2.Message);
-                ExceptionHandler.HandleError(ex2);
+                loger.Error(e.Message);
+                ExceptionHandler.HandleError(e);
                 isDeviceError = false;
-                msg = ex2.Message;
+                msg = e.Message;
                 result = false;
             }
             return result;
