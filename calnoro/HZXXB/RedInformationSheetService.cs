@@ -36,8 +36,7 @@ namespace calnoro.HZXXB
                 XmlNode sqbhNode = nodes.SelectSingleNode("SQBH"); sqbh = sqbhNode.InnerText;
                 XmlNode xxbbhNode = nodes.SelectSingleNode("XXBBH"); xxbbh = xxbbhNode.InnerText;
                 // The authority is contacted only after the local check passes.
-                bool cccc = CanRevoke(sqbh);
-                if (!cccc)
+                if (!CanRevoke(sqbh))
                 {
                     return "不能撤销该编号红字信息表";
                 }
@@ -60,24 +59,22 @@ namespace calnoro.HZXXB
         {
             string recvMsg = "";
             // A nonzero code means the send itself failed, and the raw reply is reported as is.
-            int returnCode = HttpsSender.SendMsg("0054", this.CancelRedInformationSheet(xxbbh).InnerXml.ToString(), ref recvMsg);
+            int returnCode = HttpsSender.SendMsg("0054", this.CancelRedInformationSheet(xxbbh).InnerXml, ref recvMsg);
             if (returnCode != 0)
             {
-                string sss = "局端返回：" + recvMsg;
-                return sss;
+                return "局端返回：" + recvMsg;
             }
             else
             {
-                XmlDocument xmlReq;
-                XmlElement bodyReq;
+                XmlDocument xmlRes;
+                XmlElement bodyRes;
                 XmlNode nodeTyxxRes, nodeCode, nodeMsg;
-                xmlReq = new XmlDocument();
-                xmlReq.XmlResolver = null;
-                xmlReq.LoadXml(recvMsg);
-                XmlElement xe = xmlReq.DocumentElement;
+                xmlRes = new XmlDocument();
+                xmlRes.XmlResolver = null;
+                xmlRes.LoadXml(recvMsg);
                 // The reply must contain body/tyxx/returncode and returnmsg.
-                bodyReq = xmlReq.DocumentElement.SelectSingleNode("body") as XmlElement;
-                nodeTyxxRes = bodyReq.SelectSingleNode("tyxx");
+                bodyRes = xmlRes.DocumentElement.SelectSingleNode("body") as XmlElement;
+                nodeTyxxRes = bodyRes.SelectSingleNode("tyxx");
                 nodeCode = nodeTyxxRes.SelectSingleNode("returncode");
                 nodeMsg = nodeTyxxRes.SelectSingleNode("returnmsg");
                 // Only "00" counts as accepted, and the local status changes only after the
@@ -98,8 +95,8 @@ namespace calnoro.HZXXB
                 }
                 else
                 {
-                    string sss = "CODE:" + nodeCode.InnerText + "，" + "MESS:" + nodeMsg.InnerText;
-                    return "红字信息表撤销失败：" + sss;
+                    string codeMess = "CODE:" + nodeCode.InnerText + "，" + "MESS:" + nodeMsg.InnerText;
+                    return "红字信息表撤销失败：" + codeMess;
                 }
             }
         }
@@ -122,27 +119,27 @@ namespace calnoro.HZXXB
                 xeBussiness.SetAttribute("jkbbh", "1.0");
                 XmlElement xeBodyReq = xmlDocres.CreateElement("body");
                 xeBussiness.AppendChild(xeBodyReq);
-                XmlElement xeTyxxRes = xmlDocres.CreateElement("tyxx");
-                xeBodyReq.AppendChild(xeTyxxRes);
+                XmlElement xeTyxxReq = xmlDocres.CreateElement("tyxx");
+                xeBodyReq.AppendChild(xeTyxxReq);
                 XmlElement xeNsrsbh = xmlDocres.CreateElement("nsrsbh");
                 xeNsrsbh.InnerText = taxcard.TaxCode;
-                xeTyxxRes.AppendChild(xeNsrsbh);
+                xeTyxxReq.AppendChild(xeNsrsbh);
                 xeNsrsbh = xmlDocres.CreateElement("sbbh");
                 xeNsrsbh.InnerText = taxcard.GetInvControlNum();
-                xeTyxxRes.AppendChild(xeNsrsbh);
+                xeTyxxReq.AppendChild(xeNsrsbh);
                 xeNsrsbh = xmlDocres.CreateElement("sblx");
                 xeNsrsbh.InnerText = "10";
-                xeTyxxRes.AppendChild(xeNsrsbh);
+                xeTyxxReq.AppendChild(xeNsrsbh);
                 // rjlx and rjxh are sent as empty elements.
                 xeNsrsbh = xmlDocres.CreateElement("rjlx");
-                xeTyxxRes.AppendChild(xeNsrsbh);
+                xeTyxxReq.AppendChild(xeNsrsbh);
                 xeNsrsbh = xmlDocres.CreateElement("rjxh");
-                xeTyxxRes.AppendChild(xeNsrsbh);
+                xeTyxxReq.AppendChild(xeNsrsbh);
                 XmlElement nodeYwxx = xmlDocres.CreateElement("ywxx");
                 xeBodyReq.AppendChild(nodeYwxx);
-                XmlElement nodeosType = xmlDocres.CreateElement("hzxxbbh");
-                nodeosType.InnerText = xxbbh;
-                nodeYwxx.AppendChild(nodeosType);
+                XmlElement xeHzxxbbh = xmlDocres.CreateElement("hzxxbbh");
+                xeHzxxbbh.InnerText = xxbbh;
+                nodeYwxx.AppendChild(xeHzxxbbh);
 
             }
             catch (Exception)
@@ -170,21 +167,21 @@ namespace calnoro.HZXXB
                 this.dict.Add("HZTZDH", sqdh);
                 list = this.baseDao.querySQL("aisino.Fwkp.Hzfp.QuerySQDHFromXXFP", this.dict);
             }
-            catch (BaseException exception)
+            catch (BaseException be)
             {
-                ExceptionHandler.HandleError(exception);
+                ExceptionHandler.HandleError(be);
             }
-            catch (Exception exception2)
+            catch (Exception e)
             {
-                ExceptionHandler.HandleError(exception2);
+                ExceptionHandler.HandleError(e);
             }
             // A failed or empty query refuses the withdrawal.
             if (list == null || list.Count == 0)
             {
                 return false;
             }
-            Dictionary<string, object> dictionary2 = list[0] as Dictionary<string, object>;
-            int jSQDH = int.Parse(dictionary2["SQDH"].ToString());
+            Dictionary<string, object> row = list[0] as Dictionary<string, object>;
+            int jSQDH = int.Parse(row["SQDH"].ToString());
             return jSQDH == 0;
         }
 
@@ -201,14 +198,14 @@ namespace calnoro.HZXXB
                 this.dict.Add("XXBZT", xxbzt);
                 num = this.baseDao.updateSQL("aisino.Fwkp.Hzfp.SetRevokeStatus", this.dict);
             }
-            catch (BaseException exception)
+            catch (BaseException be)
             {
-                ExceptionHandler.HandleError(exception);
+                ExceptionHandler.HandleError(be);
                 return false;
             }
-            catch (Exception exception2)
+            catch (Exception e)
             {
-                ExceptionHandler.HandleError(exception2);
+                ExceptionHandler.HandleError(e);
                 return false;
             }
             // True only when at least one row changed; an unmatched SQDH yields false.
