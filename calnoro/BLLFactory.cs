@@ -10,18 +10,16 @@ namespace calnoro
         /// </summary>
         public static T CreateInstant<T>(string TypeName)
         {
-            T local = default(T);
+            T instance = default(T);
             try
             {
-                string str = "Aisino.Fwkp.Fplygl.BLL." + TypeName;
-                Type type = Type.GetType(str);
-                object obj2 = Activator.CreateInstance(type);
-                local = (T)obj2;
-                return local;
+                Type type = Type.GetType("Aisino.Fwkp.Fplygl.BLL." + TypeName);
+                instance = (T)Activator.CreateInstance(type);
+                return instance;
             }
             catch
             {
-                return local;
+                return instance;
             }
         }
     }

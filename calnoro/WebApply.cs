@@ -235,10 +235,10 @@ namespace calnoro
                 doc.LoadXml(str);
                 // Expects <INPUT><TYPE/><SLSL/></INPUT>. A missing node gives a null reference,
                 // which ends in the empty 9999 reply.
-                XmlNode nodeik = doc.SelectSingleNode("INPUT");
-                XmlNode nodetype = nodeik.SelectSingleNode("TYPE");
+                XmlNode nodeinput = doc.SelectSingleNode("INPUT");
+                XmlNode nodetype = nodeinput.SelectSingleNode("TYPE");
                 string type = nodetype.InnerText;
-                XmlNode nodenum = nodeik.SelectSingleNode("SLSL");
+                XmlNode nodenum = nodeinput.SelectSingleNode("SLSL");
                 string num = nodenum.InnerText;//申领数量
                 // Selecting the matching item also fires cmb_InvType_SelectedIndexChanged. That
                 // sets lbl_TypeCode, which both request builders send as the type code.
@@ -288,7 +288,6 @@ namespace calnoro
                     string msg_xh = string.Empty;
                     if (!ParseHXApplyOutput(outDoc, out msg_xh))
                         return CreateReturnXML(msg_xh);
-                    loger.Info("INP-441293");
 
                 }
                 else if (isZcApply)
@@ -301,7 +300,6 @@ namespace calnoro
                         loger.Error(msg_xh);
                         return CreateReturnXML(msg_xh);
                     }
-                    loger.Info("INP-441293");
                 }
                 // Only the e-invoice reply is rewritten into the FPXT/OUTPUT form. The other types
                 // return the raw service XML.
@@ -877,8 +875,6 @@ namespace calnoro
                     bool res = CompareCardWebAuthorization(out cardMore, out cardLess);
                     if (res)
                     {
-                        string strCardMore = string.Join("，", cardMore.ToString());
-                        string strCardLess = string.Join("，", cardLess.ToString());
                         MessageManager.ShowMsgBox("授权与核定不一致");
                     }
                 }
@@ -1300,7 +1296,6 @@ namespace calnoro
                     string[] invTypeInfo = cmb_InvType.SelectedValue.ToString().Split(';');
                     lbl_TypeCode.Text = invTypeInfo[0];
                     lbl_Limit.Text = invTypeInfo[1];
-                    string invKind = cmb_InvType.SelectedValue.ToString().Split(';')[2];
                 }
                 else
                 {
